@@ -124,8 +124,8 @@ namespace ConsoleApp
                 {
                     int index = file[i].LastIndexOf("=");
                     // Version2 must be set before Version: it is only filled once Version already
-                    // holds a value other than "00000".
-                    Version2 = (Version == "00000") ? Version2 : file[i].Substring(index + 1).Trim();
+                    // holds a value other than "00000", and only while it still holds "00000".
+                    Version2 = (Version == "00000" || Version2 != "00000") ? Version2 : file[i].Substring(index + 1).Trim();
                     Version = (Version == "00000") ? file[i].Substring(index + 1).Trim() : Version;
                     if (Version != "00000" && Version2 != "00000")
                     {
