@@ -92,13 +92,13 @@ namespace ConsoleApp
             fun.Log("third", file);
 
             string[] lines = File.ReadAllLines(file);
+            Assert.Throws<NullReferenceException>(() => fun.Log(null, file));
             File.Delete(file);
             Assert.Equal(9, lines.Length);
             Assert.EndsWith(" ▼", lines[0]);
             Assert.Equal(new[] { "║  first", "║  second" }, new[] { lines[2], lines[3] });
             Assert.StartsWith("╚", lines[4]);
             Assert.Equal("║  third", lines[7]);
-            Assert.Throws<NullReferenceException>(() => fun.Log(null, file));
         }
 
         [Fact]
