@@ -36,7 +36,9 @@ namespace ConsoleApp
                 str = File.ReadAllText(Path.GetTempPath() + "ThinkPad_USB-C_Dock_Gen2_FW_Vers_tmp");
                 File.Delete(Path.GetTempPath() + "ThinkPad_USB-C_Dock_Gen2_FW_Vers_tmp");
             }
-            return new Cmdreturn(str, p.ExitCode);
+            int exitCode = p.ExitCode;
+            p.Dispose();//釋放子行程的控制代碼
+            return new Cmdreturn(str, exitCode);
         }
         /// <summary>
         /// Appends to the file. Blank or whitespace-only lines are dropped, and a null logMessage
