@@ -163,7 +163,7 @@ namespace ConsoleApp
         /// </summary>
         public VersionObject GetPDVersion(string str)//取得PD version
         {
-            int i2 = 0;
+            int matchCount = 0;
             bool GetVer = false;
             string Version = "00000";
             string[] file = str.Split('\n');
@@ -171,8 +171,8 @@ namespace ConsoleApp
             {
                 if (file[i].Contains("Application Version   :"))
                 {
-                    i2++;
-                    if (i2 != 1)
+                    matchCount++;
+                    if (matchCount != 1)
                     {
                         int index = file[i].LastIndexOf(":");
                         Version = file[i].Substring(index + 1).Trim();

@@ -101,8 +101,8 @@ namespace ConsoleApp
             bool IsExist = false;
             // Scans all PnP devices and stops at the first hardware ID that matches one of the
             // listed Lenovo VID/PID strings.
-            ManagementObjectSearcher driveSearcher = new ManagementObjectSearcher("Select * From Win32_PnPEntity");
-            foreach (ManagementBaseObject drive in driveSearcher.Get())
+            ManagementObjectSearcher deviceSearcher = new ManagementObjectSearcher("Select * From Win32_PnPEntity");
+            foreach (ManagementBaseObject device in deviceSearcher.Get())
             {
                 if (!IsExist)
                 {
@@ -110,12 +110,12 @@ namespace ConsoleApp
                     {
                         // Devices with no Caption are skipped, and any exception from reading a
                         // device's properties just skips that device.
-                        if ((string)drive.GetPropertyValue("Caption") == null)
+                        if ((string)device.GetPropertyValue("Caption") == null)
                         {
                             continue;
                         }
 
-                        string[] ids = (string[])(drive.GetPropertyValue("HardwareID")); //HardwareID
+                        string[] ids = (string[])(device.GetPropertyValue("HardwareID")); //HardwareID
                         if (ids == null)
                         {
                             continue;
