@@ -52,7 +52,7 @@ namespace ConsoleApp
                 w.WriteLine(@"╔════════════════════════════════════════════════════════════════════════════════════════════════════════");
                 foreach (string row in logMessage.Split('\n'))
                 {
-                    if (!string.IsNullOrWhiteSpace(row.Trim().ToString()))
+                    if (!string.IsNullOrWhiteSpace(row))
                     {
                         w.WriteLine(@"║  " + row);
                     }
@@ -224,8 +224,7 @@ namespace ConsoleApp
                 string PDCCG4 = node.Attributes["PDCCG4"].Value;
                 string Audio = node.Attributes["Audio"].Value;
                 string FWUTool = node.Attributes["FWUTool"].Value;
-                versClass data = new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool);
-                List_ver.Add(data);
+                List_ver.Add(new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool));
             }
             return List_ver;
         }
@@ -247,9 +246,7 @@ namespace ConsoleApp
                 string PDCCG4 = node.Attributes["PDCCG4"].Value;
                 string Audio = node.Attributes["Audio"].Value;
                 string FWUTool = node.Attributes["FWUTool"].Value;
-                versClass AimVers = new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool);
-
-                return AimVers;
+                return new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool);
             }
             return null;
         }
@@ -317,8 +314,7 @@ namespace ConsoleApp
             doc.Load(AppDomain.CurrentDomain.BaseDirectory + @"VersionInformation.xml");
             foreach (XmlNode node in doc.SelectNodes("Root/StartDelay"))
             {
-                STime = node.Attributes["SecsTime"].Value;
-                return STime;
+                return node.Attributes["SecsTime"].Value;
             }
             return STime;
         }
@@ -334,8 +330,7 @@ namespace ConsoleApp
             doc.Load(AppDomain.CurrentDomain.BaseDirectory + @"VersionInformation.xml");
             foreach (XmlNode node in doc.SelectNodes("Root/FlashBlock"))
             {
-                IsBlock = Convert.ToBoolean(node.Attributes["IsBlock"].Value.ToLower());
-                return IsBlock;
+                return Convert.ToBoolean(node.Attributes["IsBlock"].Value.ToLower());
             }
             return IsBlock;
         }
@@ -354,8 +349,7 @@ namespace ConsoleApp
                 string PDCCG4 = node.Attributes["PDCCG4"].Value;
                 string Audio = node.Attributes["Audio"].Value;
                 string FWUTool = node.Attributes["FWUTool"].Value;
-                versClass data = new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool);
-                List_ver.Add(data);
+                List_ver.Add(new versClass(ver, DP, HUBI, HUBII, PDBillboard, PDCCG4, Audio, FWUTool));
             }
             return List_ver;
         }

@@ -110,7 +110,7 @@ namespace ConsoleApp
                     {
                         // Devices with no Caption are skipped, and any exception from reading a
                         // device's properties just skips that device.
-                        if ((string)device.GetPropertyValue("Caption") == null)
+                        if (device.GetPropertyValue("Caption") == null)
                         {
                             continue;
                         }
